@@ -652,7 +652,7 @@ namespace TenCreator
 			compilerParams.ReferencedAssemblies.Add("System.dll");
 			compilerParams.ReferencedAssemblies.Add("System.Drawing.dll");
 			compilerParams.ReferencedAssemblies.Add("System.Windows.Forms.dll");
-			compilerParams.ReferencedAssemblies.Add(Application.StartupPath + "\\TeeChart.dll");
+			compilerParams.ReferencedAssemblies.Add(Path.Combine(Application.StartupPath, "TeeChart.dll"));
 		}
 
 		/// <summary>
@@ -665,10 +665,10 @@ namespace TenCreator
 
 			string ArchivoTxt				= "Equivalences.txt";
 			StreamReader reader;
-			if (File.Exists(ArchivoTxt))
-				reader = new StreamReader(Application.StartupPath + "\\" + ArchivoTxt);
+			if (File.Exists(Path.Combine(Application.StartupPath, ArchivoTxt)))
+				reader = new StreamReader(Path.Combine(Application.StartupPath, ArchivoTxt));
 			else
-				reader = new StreamReader(Application.StartupPath + "\\../../" + ArchivoTxt);
+				reader = new StreamReader(Path.Combine(Application.StartupPath, "../../" + ArchivoTxt));
 			while (!reader.EndOfStream)
 			{
 				string linea				= reader.ReadLine();
