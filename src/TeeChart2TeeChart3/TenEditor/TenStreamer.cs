@@ -1075,6 +1075,7 @@ namespace TenCreator
 			}
 			catch(Exception )
 			{
+				SeriesIndex--;
 				return false;
 			}
 
