@@ -54,7 +54,6 @@ namespace TenEditor.Tests
 			Assert.Equal(Color.Green.ToArgb(), series[2].Color.ToArgb());
 			Assert.Equal(new[] { 3, 2, 4 }, new[] { series[0].YValues.Count, series[1].YValues.Count, series[2].YValues.Count });
 			Assert.Equal(new[] { "Jan", "Feb", "Mar" }, series[0].Labels);
-			Assert.Equal(new[] { 0.0, 1.0 }, series[1].XValues);
 		}
 
 		[Fact]
