@@ -150,5 +150,33 @@ end", PartsFixture.ThreeLines);
 			Assert.Equal(System.Drawing.Color.Green.ToArgb(), series[2].Color.ToArgb());
 			Assert.All(series, s => Assert.Empty(s.YValues));
 		}
+
+		[Fact]
+		public void CharacterCodesInTitlesBecomeTheirCharacters()
+		{
+			TChart titled = Convert(new TenStreamer(), @"object TChart1: TChart
+  Title.Text.Strings = (
+    'Sales'#13#10'2006')
+  LeftAxis.Title.Caption = 'Item #1'#9
+  BottomAxis.Title.Caption = 'Caf'#233
+end", PartsFixture.ThreeLines);
+
+			Assert.Equal("Sales\r\n2006", titled.Header.Text);
+			Assert.Equal("Item #1\t", titled.Axes.Left.Title.Caption);
+			Assert.Equal("Caf\u00e9", titled.Axes.Bottom.Title.Caption);
+		}
+
+		[Fact]
+		public void WhenALineStopsTheConversionItAndEveryLineAfterItGoToTheLog()
+		{
+			TenStreamer streamer = new TenStreamer();
+			Convert(streamer, @"object TChart1: TChart
+  object Series1: TGanttSeries
+    Title = 'North'
+  end
+end", PartsFixture.ThreeLines);
+
+			Assert.Equal(new[] { "object Series1: TGanttSeries", "Title = 'North'", "end", "end" }, streamer.Log.ToArray());
+		}
 	}
 }

@@ -5,6 +5,8 @@ using System.Data;
 using System.Text;
 using System.Windows.Forms;
 using System.Collections;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Steema.TeeChart;
 using Steema.TeeChart.Data;
 using Steema.TeeChart.Styles;
@@ -26,6 +28,8 @@ namespace TenCreator
 	{
 		// Dynamic Compilation/Execution constants
 		const int NoOrErrorRetValue = -1;
+		// A converted line compiles only as a property path set to one plain value
+		const string PropertyLine = @"^[\w.\[\]]+\s*=\s*(-?[\d.]+(E[+-]?\d+)?|\w+|System\.Drawing\.Color\.(\w+|FromArgb\(\d+, \d+, \d+\))|tChart1(\.Axes\.Custom)?\[\d+\]|""([^""\\]|\\u[0-9a-f]{4})*"")$";
 		static StringBuilder errMsg = new StringBuilder();
 
 		// Variables
@@ -133,6 +137,9 @@ namespace TenCreator
 			}
 			catch(Exception )
 			{
+				// The rest of the text chart is not converted
+				for(; line != null; line = Reader.ReadLine())
+					Log.Add(line.Trim());
 			}
 
 			System.IO.Stream NewChart = new MemoryStream();
@@ -437,7 +444,7 @@ namespace TenCreator
 						#endregion
 			}
 
-			MemoryStream chartStream = ConfigureChart(ScriptLine.ToString());
+			MemoryStream chartStream = Regex.IsMatch(ObjectType, PropertyLine) ? ConfigureChart(ScriptLine.ToString()) : null;
 
 			if (chartStream != null)
 			{   
@@ -931,23 +938,35 @@ namespace TenCreator
 
 			while(index != -1)
 			{
-				string value				= ObjectType.Substring(index + 1, 3);
+				if(ObjectType.Substring(0, index).Split('"').Length % 2 == 0)	// a '#' inside a string is text
+				{
+					index					= ObjectType.IndexOf("#", index + 1);
+					continue;
+				}
+
+				string value				= new string(ObjectType.Substring(index + 1).TakeWhile(Char.IsDigit).ToArray());
 				value						= value.Replace("\"", "");
 
 				int contLastObj				= value.Length;
 
-				value						= Convert.ToChar(Convert.ToInt16(value)).ToString();
+				value						= "\\u" + Convert.ToInt32(value).ToString("x4");
+				int skip					= 2;	// '#' and the quote that opens the next string
+				if(ObjectType.IndexOf("#", index + 1) == index + contLastObj + 1)
+				{
+					value					+= "\"";
+					skip					= 1;
+				}
                 
 				if(index == 0)
 				{
-					ObjectType				= "\"" + ObjectType.Substring(0, index) + value + ObjectType.Substring(index + contLastObj + 2);
+					ObjectType				= "\"" + ObjectType.Substring(0, index) + value + ObjectType.Substring(Math.Min(index + contLastObj + skip, ObjectType.Length));
 				}
 				else
 				{
 					string aux				= ObjectType;
 					ObjectType				= ObjectType.Substring(0, index-1) + value;
 
-					int i					= index + contLastObj + 2;
+					int i					= index + contLastObj + skip;
 					if(i < aux.Length)
 						ObjectType			+= aux.Substring(i);
 				}
