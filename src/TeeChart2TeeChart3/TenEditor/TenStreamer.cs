@@ -945,13 +945,12 @@ namespace TenCreator
 				}
 
 				string value				= new string(ObjectType.Substring(index + 1).TakeWhile(Char.IsDigit).ToArray());
-				value						= value.Replace("\"", "");
 
 				int contLastObj				= value.Length;
 
 				value						= "\\u" + Convert.ToInt32(value).ToString("x4");
 				int skip					= 2;	// '#' and the quote that opens the next string
-				if(ObjectType.IndexOf("#", index + 1) == index + contLastObj + 1)
+				if(ObjectType.Substring(index + contLastObj + 1).StartsWith("#"))
 				{
 					value					+= "\"";
 					skip					= 1;
