@@ -1067,12 +1067,12 @@ namespace TenCreator
 			return ObjectType;
 		}
         
-		private void GetObjectStyle(ref string tmpObject, string tmp)
+		private void GetObjectStyle(ref string ObjectType, string ObjectStyle)
 		{
-			if(tmpObject.EndsWith(tmp))
+			if(ObjectType.EndsWith(ObjectStyle))
 			{
-				tmpObject					= tmpObject.Replace(tmp, "");
-				CurrentObject				= tmp;
+				ObjectType					= ObjectType.Replace(ObjectStyle, "");
+				CurrentObject				= ObjectStyle;
 			}
 		}
 
