@@ -632,7 +632,7 @@ namespace TenCreator
 			codeFooter.Append("        }");
 			codeFooter.Append("        catch (Exception)");
 			codeFooter.Append("        {");
-			codeFooter.Append("\t\t\t\t\treturn -1;");
+			codeFooter.Append("            return -1;");
 			codeFooter.Append("        }");
 			codeFooter.Append("");
 			codeFooter.Append("        chartStream = new MemoryStream();");
