@@ -226,7 +226,6 @@ namespace TenCreator
 			if(SearchInLookUpTable(ref element))
 				return AddElementToChart(element);
 			
-			string tmp				= element;
 			string [] Vector		= SplitPropertyAndValue(element);
 			if(Vector.Length >= 2)	// Se cumple Property = Value ?
 			{
@@ -236,7 +235,7 @@ namespace TenCreator
 					return AddElementToChart(element);
 				}
 				
-				Vector = SplitPropertyAndValue(tmp);
+				Vector = SplitPropertyAndValue(element);
 				if (SearchInLookUpTable(ref Vector[0]) == true || SearchInLookUpTable(ref Vector[1]) == true) //Property o Value pertenecen a la Lookup table?
 				{
 					element = Vector[0] + "=" + Vector[1];
@@ -324,8 +323,7 @@ namespace TenCreator
 						if(ObjectType.StartsWith(Toollocation) == false)
 							ObjectType	=	Toollocation + ObjectType;
 
-						res = AddTool(ObjectType);
-						return res;
+						return AddTool(ObjectType);
 
 				case "Function" :
 						ParentObject	= CurrentObject;
@@ -334,18 +332,15 @@ namespace TenCreator
 						if(ObjectType.StartsWith(Functionlocation) == false)
 							ObjectType	=	Functionlocation + ObjectType;
 
-						res = AddFunction(ObjectType, SeriesIndex);
-						return res;
+						return AddFunction(ObjectType, SeriesIndex);
 	
 				case "CustomAxes" :
 						ParentObject	= CurrentObject;
-						res = true;
-						return res;
+						return true;
 
 				case "Axis" :
 						ParentObject	= CurrentObject;
-						res				= AddAxis(ObjectType);
-						return res;
+						return AddAxis(ObjectType);
 			}
 
 			//Parseo de los tipos de datos
@@ -1139,11 +1134,9 @@ namespace TenCreator
 		private void CreateScript(string newLine)
 		{
 			codeText1 = new StringBuilder();
-			StringBuilder ShowSrcCode = new StringBuilder();
-			ShowSrcCode.Append(codeHeader);
-			ShowSrcCode.Append(newLine);
-			ShowSrcCode.Append(codeFooter);
-			codeText1 = ShowSrcCode;
+			codeText1.Append(codeHeader);
+			codeText1.Append(newLine);
+			codeText1.Append(codeFooter);
 		}
 
 		/// <summary>
